@@ -21,6 +21,11 @@ namespace Plugins.AutoDeskInventor
             return string.Equals(application.ProcessName, "Inventor", StringComparison.OrdinalIgnoreCase);
         }
 
+        protected override DocumentInfo GetDocumentInfo(ApplicationInfo application)
+        {
+            return GetInventorActiveDocumentInfo();
+        }
+
         private DocumentInfo GetInventorActiveDocumentInfo()
         {
             dynamic inventorApp = null;
@@ -46,7 +51,7 @@ namespace Plugins.AutoDeskInventor
             }
             finally
             {
-                if (inventorApp != null)
+                if (inventorApp != null && Marshal.IsComObject(inventorApp))
                     Marshal.ReleaseComObject(inventorApp);
             }
         }
