@@ -28,12 +28,12 @@ namespace Plugins.AutoDeskInventor
 
         private DocumentInfo GetInventorActiveDocumentInfo()
         {
-            dynamic inventorApp = null;
+            dynamic inventorApp = null, document = null;
             try
             {
                 inventorApp = MarshalEx.GetActiveObject("Inventor.Application");
 
-                dynamic document = ReflectionDynamicWrapperExtension.toKc8SpTiVY(inventorApp).c9RUK;
+                document = ReflectionDynamicWrapperExtension.toKc8SpTiVY(inventorApp).c9RUK;
 
                 dynamic documentPath = ReflectionDynamicWrapperExtension.toKc8SpTiVY(document).cyVis;
                 if (string.IsNullOrEmpty(documentPath))
@@ -51,6 +51,8 @@ namespace Plugins.AutoDeskInventor
             }
             finally
             {
+                if (document != null && Marshal.IsComObject(document))
+                    Marshal.ReleaseComObject(document);
                 if (inventorApp != null && Marshal.IsComObject(inventorApp))
                     Marshal.ReleaseComObject(inventorApp);
             }

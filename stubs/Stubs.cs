@@ -63,7 +63,7 @@ public class Host : IServiceRegistry
             retriever = documentRetreiver;
     }
 
-    // Publishes a running CAD application whose active document has this path, then asks the retriever.
+    // Publishes a CAD application with this document open, then asks the retriever.
     public DocumentInfo Track(string processName, string path)
     {
         MarshalEx.RunningObjects["Inventor.Application"] = new CadApplication { c9RUK = new CadDocument { cyVis = path } };
