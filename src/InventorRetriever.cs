@@ -39,15 +39,12 @@ namespace Plugins.AutoDeskInventor
                 if (string.IsNullOrEmpty(documentPath))
                     return null;
 
-                DocumentInfo documentInfo;
-                documentInfo = new DocumentInfo
+                return new DocumentInfo
                 {
                     DocumentGroupName = Path.GetFileName(documentPath), 
                     DocumentName = documentPath,
                     DocumentType = "3D CAD"
                 };
-
-                return documentInfo;
             }
             finally
             {
